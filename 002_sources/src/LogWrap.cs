@@ -1,0 +1,66 @@
+using System;
+
+namespace SelneTec
+{
+	internal class LogWrap : IDisposable
+    {
+		private Loger Log;
+		private string Name;
+
+		public void Init(Loger log, string name)
+		{
+			this.Log = log;
+			this.Name = name;
+		}
+
+		public Loger GetLogObject()
+		{
+			return Log;
+		}
+
+		public void Dispose()
+		{
+			this.Log = null;
+		}
+
+		public void Info(string msg, params Object[] args)
+		{
+			if (Log == null)
+				return;
+
+			Log.Info(String.Format(AddName(msg), args));
+		}
+
+		public void Warning(string msg, params Object[] args)
+		{
+			if (Log == null)
+				return;
+
+			Log.Warning(String.Format(AddName(msg), args));
+		}
+
+		public void Error(string msg, params Object[] args)
+		{
+			if (Log == null)
+				return;
+
+			Log.Error(String.Format(AddName(msg), args));
+		}
+
+		public void Debug(string msg, params Object[] args)
+		{
+			if (Log == null)
+				return;
+
+			Log.Debug(String.Format(AddName(msg), args));
+		}
+
+        private string AddName(string msg)
+        {
+            if (Name == String.Empty)
+                return msg;
+
+            return Name + ", " + msg;
+        }
+    }
+}
