@@ -13,6 +13,13 @@ namespace SelneTec
 
 		public enum FieldType { N, AN, PBIN, BIN, None }
 
+		// Управляющий символ принятого пакета (результат Parse)
+		public enum EPktCode
+		{
+			Resp		= ECtrlSymbols.STX,		// Пакет ответа
+			PosState	= ECtrlSymbols.ETB,		// Пакет состояния терминала
+		}
+
 		public class FieldData
 		{
 			public readonly string		Name;

@@ -81,7 +81,7 @@ public partial class MainForm : Form
             Params.Load();      // читаем конфигурацию
 
             // create ECR object
-            EcrCom = Activator.CreateInstance(Type.GetTypeFromProgID("SelneTec.Ecr"));
+            EcrCom = Activator.CreateInstance(Type.GetType("SelneTec.Ecr, SelneTec"));
 
             // add events handlers
             // ВНИМАНИЕ, здесь мы связываем события объекта с методами нашего приложения.
