@@ -1200,6 +1200,7 @@ namespace SelneTec
                     {
                         PosStatePktProcessor(this.FcRspPkt);
                         ret = Ret.None;
+                        return; // the result packet follows
                     }
                     else if (ret == (int)Packet.EPktCode.Resp)
                     {
