@@ -160,6 +160,13 @@ namespace ZenriZa.Tests
 				var images = form.Controls.OfType<PictureBox>().Select(pb => pb.Image.Size).ToArray();
 				Assert.Equal(new[] { new Size(30, 10), new Size(48, 48) }, images.OrderBy(s => s.Width));
 			}
+			// a portrait that the platform cannot decode (JPEG 2000): no picture, the rest is still shown
+			card = Tlv(0x65, Tlv(0x5F40, new byte[] { 0, 0, 0, 0x0C, 0x6A, 0x50, 0x20, 0x20 })).Concat(Tlv(0x67, Tlv(0x5F43, sign))).ToArray();
+			using (var form = new UaidForm(BitConverter.ToString(card).Replace("-", "")))
+			{
+				Assert.Contains("DG5, Displayed Portrait\r\n5F 40 82 00 08 00 00 00 0C 6A 50 20 20 ", form.Controls.OfType<TextBox>().Single().Text);
+				Assert.Equal(new[] { new Size(30, 10) }, form.Controls.OfType<PictureBox>().Where(pb => pb.Image != null).Select(pb => pb.Image.Size));
+			}
 		}
 
 		[Fact]
@@ -188,6 +195,7 @@ namespace ZenriZa.Tests
 		public void LogFile_HoldsTheExchangeAtTheChosenLevel()
 		{
 			string log;
+			DateTime start = DateTime.Now;
 			using (var link = new Link())
 			{
 				log = Path.Combine(link.Dir, "ecr.txt");
@@ -198,6 +206,15 @@ namespace ZenriZa.Tests
 			string text = File.ReadAllText(log);
 			Assert.Contains(", I: tcp_in, link up", text);
 			Assert.DoesNotContain(", D: ", text);
+			Assert.InRange(DateTime.ParseExact(text.Substring(0, 23), "dd/MM/yyyy HH:mm:ss.fff", null), start.AddSeconds(-1), DateTime.Now);	// 24 hours
+
+			using (var loger = new Loger())	// a new path that cannot be opened (a folder): the log stays closed
+			{
+				Assert.Equal(Ret.Ok, loger.SetValue("path", log));
+				Assert.Equal(Ret.Ok, loger.SetValue("level", "debug"));
+				Assert.True(loger.SetValue("path", Path.GetDirectoryName(log)) < 0);
+				loger.Debug("not written");
+			}
 		}
 
 		private static byte[] Png(int w, int h)

@@ -7,7 +7,7 @@ namespace SelneTec
 {
 	internal class Loger : IDisposable
 	{
-		private const string DateTimeFormat = "dd/MM/yyyy hh:mm:ss.fff, ";
+		private const string DateTimeFormat = "dd/MM/yyyy HH:mm:ss.fff, ";
 
 		private const string VarName_Path	= "path";
 		private const string VarName_Level	= "level";
@@ -152,6 +152,9 @@ namespace SelneTec
 
 		private void Write(string level, string msg)
 		{
+			if (this.streamWr == null)	// the last path could not be opened
+				return;
+
 			this.streamWr.WriteLine(DateTime.Now.ToString(DateTimeFormat) + level + ": " + msg);
 			this.streamWr.Flush();
 		}

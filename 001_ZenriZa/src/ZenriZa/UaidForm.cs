@@ -229,14 +229,26 @@ namespace ZenriZa
 			byte [] fid_data;
 			if (Log_AppendTagDump(data, "DG5, Displayed Portrait", 0x65, out fid) && Tag_GetData(fid, 0x5F40, out fid_data))
 			{	// show face
-				pbFace.Image = new Bitmap(new MemoryStream(fid_data));
+				try
+				{
+					pbFace.Image = Image.FromStream(new MemoryStream(fid_data));
+				}
+				catch (Exception)
+				{	// a format that the platform cannot decode: the dump alone is shown
+				}
 			}
 
 			Log_AppendTagDump(data, "DG6, Reserved for Future Use", 0x66, out fid);
 
 			if (Log_AppendTagDump(data, "DG7, Displayed Signature or Usual Mark", 0x67, out fid) && Tag_GetData(fid, 0x5F43, out fid_data))
 			{	// show sign
-				pbSign.Image = new Bitmap(new MemoryStream(fid_data));
+				try
+				{
+					pbSign.Image = Image.FromStream(new MemoryStream(fid_data));
+				}
+				catch (Exception)
+				{	// a format that the platform cannot decode: the dump alone is shown
+				}
 			}
 
 			Log_AppendTagDump(data, "DG8, Data Feature(s)", 0x68, out fid);
