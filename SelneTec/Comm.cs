@@ -198,8 +198,8 @@ namespace SelneTec
         private void transmit_simple_init(ECtrlSymbols symbol, int ack_timeout = 0)
         {
             SmallStrm.SetLength(0);
-            SmallStrm.WriteByte((byte)(0));
-            SmallStrm.WriteByte((byte)(1));
+            SmallStrm.WriteByte(0);
+            SmallStrm.WriteByte(1);
             SmallStrm.WriteByte((byte)symbol);
             WrBuf = SmallStrm.GetBuffer();
             WrSize = (int)SmallStrm.Length;

@@ -101,7 +101,7 @@ namespace SelneTec
                 goto not_ok;
             }
 
-            return 0;
+            return Ret.None;
 
         not_ok:
             if (r < 0)

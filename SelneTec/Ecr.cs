@@ -154,8 +154,8 @@ namespace SelneTec
             , Close = 4
         };
 
-        private int ResultPktCnt; // receipt pieces accumulator
-        private string BinDataStr; // receipt pieces accumulator
+        private int ResultPktCnt; // result packets counter
+        private string BinDataStr; // BINDATA pieces accumulator
         public event Action<int, int, object> onExecEnd;
         public event Action<int> onStateChanged;
         public event Action<string, string> onPosStateChanged;
@@ -169,7 +169,7 @@ namespace SelneTec
 
         private Comm Io;
         private StrValuePool VarPool;
-        private Loger L;
+        private Loger LogObject;
         private LogWrap Log = new LogWrap();
         private Packet ReqPkt;
         private Packet RspPkt;
@@ -211,9 +211,9 @@ namespace SelneTec
 
         public Ecr()
         {
-            this.L = new Loger();
+            this.LogObject = new Loger();
             this.Log = new LogWrap();
-            this.Log.Init(this.L, "main");
+            this.Log.Init(this.LogObject, "main");
             this.VarPool = new StrValuePool();
             this.VarPool.Add(VarName_Version, Assembly.GetExecutingAssembly().GetName().Version.ToString());
             this.VarPool.Add(VarName_Name, string.Empty);
@@ -285,7 +285,7 @@ namespace SelneTec
                 switch (pool_name)
                 {
                     case PoolName_Log:
-                        return this.L.SetValue(val_name, value);
+                        return this.LogObject.SetValue(val_name, value);
                     case PoolName_Comm:
                         return this.Io.SetValue(val_name, value);
                     case PoolName_Req:
@@ -330,7 +330,7 @@ namespace SelneTec
                 switch (pool_name)
                 {
                     case PoolName_Log:
-                        return this.L.GetValue(val_name, out value);
+                        return this.LogObject.GetValue(val_name, out value);
                     case PoolName_Comm:
                         return this.Io.GetValue(val_name, out value);
                     case PoolName_Req:
@@ -485,7 +485,7 @@ namespace SelneTec
             this.MainTh.Join();
             this.Tmr.Dispose();
             this.Log.Dispose();
-            this.L.Dispose();
+            this.LogObject.Dispose();
         }
 
         private void ExecuteEnd(int result)
@@ -578,11 +578,11 @@ namespace SelneTec
 
         private void MainLoop()
         {
-            this.Io = new Comm(this.L);
-            this.ReqPkt = new Packet(this.L);
-            this.RspPkt = new Packet(this.L);
-            this.FcReqPkt = new Packet(this.L);
-            this.FcRspPkt = new Packet(this.L);
+            this.Io = new Comm(this.LogObject);
+            this.ReqPkt = new Packet(this.LogObject);
+            this.RspPkt = new Packet(this.LogObject);
+            this.FcReqPkt = new Packet(this.LogObject);
+            this.FcRspPkt = new Packet(this.LogObject);
 
             try
             {
@@ -1003,31 +1003,30 @@ namespace SelneTec
                         ret = MakeErr(Err.InvalidRsp);
                     else
                     {
-                        string la;
-                        this.RspPkt.GetByTag("00", out la);
-                        if (la != this.CurrentSessionNumber)
+                        string value;
+                        this.RspPkt.GetByTag("00", out value);
+                        if (value != this.CurrentSessionNumber)
                         {
-                            this.Log.Debug("invalid rsp tag 00:'{0}'", la);
+                            this.Log.Debug("invalid rsp tag 00:'{0}'", value);
                             ret = MakeErr(Err.InvalidRsp);
                         }
                         else
                         {
                             if (this.CurrentOperation.Tag03 != string.Empty)
                             {
-                                this.RspPkt.GetByTag("03", out la);
-                                if (la != this.CurrentOperation.Tag03)
+                                this.RspPkt.GetByTag("03", out value);
+                                if (value != this.CurrentOperation.Tag03)
                                 {
-                                    this.Log.Debug("invalid rsp tag 03:'{0}'", la);
+                                    this.Log.Debug("invalid rsp tag 03:'{0}'", value);
                                     WriteSessionNumber(CurrentSessionNumber);
                                     ret = MakeErr(Err.InvalidRsp);
-                                    goto lb_param;
+                                    goto lbl_result;
                                 }
                             }
 
-                            if (this.RspPkt.GetByName("BinDATA", out la) > 0)
-                                this.BinDataStr += la;
+                            if (this.RspPkt.GetByName("BinDATA", out value) > 0)
+                                this.BinDataStr += value;
 
-                            ret = Ret.None;
                             this.ResultPktCnt++;
                             ret = this.Io.Receive_Init(this.RspPkt.GetStream(), this.RxTimeout_MakeOperation);
                             this.Log.Debug("init next rx 'ResultOperPkt' r: " + Ret.ToString(ret));
@@ -1036,7 +1035,7 @@ namespace SelneTec
                 }
             }
 
-        lb_param:
+        lbl_result:
             if (ret < 0)
             {
                 ExecuteEnd(ret);
@@ -1142,7 +1141,7 @@ namespace SelneTec
                         }
                         else
                         {
-                            this.FcReqPkt.SetByTag("03", new String('r', 1));
+                            this.FcReqPkt.SetByTag("03", "r");
                             this.FcReqPkt.SetByTag("18", ReadSessionNumber());
                             this.FcReqPkt.Make(true);
                             ret = this.Io.Transmit_Init(this.FcReqPkt.GetStream(), this.RxTimeout_WaitAck);
@@ -1199,20 +1198,19 @@ namespace SelneTec
                     if (ret == (int)Packet.EPktCode.PosState)
                     {
                         PosStatePktProcessor(this.FcRspPkt);
-                        ret = Ret.None;
                         return; // the result packet follows
                     }
                     else if (ret == (int)Packet.EPktCode.Resp)
                     {
-                        string la;
-                        this.FcRspPkt.GetByTag("00", out la);
-                        if (la != this.CurrentSessionNumber)
-                            this.Log.Debug("fc, invalid SesNo, curr:'" + this.CurrentSessionNumber + "', rx:'" + la + "'");
+                        string value;
+                        this.FcRspPkt.GetByTag("00", out value);
+                        if (value != this.CurrentSessionNumber)
+                            this.Log.Debug("fc, invalid SesNo, curr:'" + this.CurrentSessionNumber + "', rx:'" + value + "'");
                         else
                         {
-                            this.FcRspPkt.GetByTag("06", out la);
-                            if (la != "OK")
-                                this.Log.Debug("fc, invalid RCODE:'" + la + "'");
+                            this.FcRspPkt.GetByTag("06", out value);
+                            if (value != "OK")
+                                this.Log.Debug("fc, invalid RCODE:'" + value + "'");
                             else
                             {
                                 this.FcRspPkt.CopyTo(this.RspPkt);

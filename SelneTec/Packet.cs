@@ -273,11 +273,11 @@ namespace SelneTec
 			{
 				b = (byte)(bytes[i] >> 4);
 
-				res[n] = (char)(b > 9 ? b + 0x37 + 0x20 : b + 0x30);
+				res[n] = (char)(b > 9 ? b - 10 + 'a' : b + '0');
 
 				b = (byte)(bytes[i] & 0xF);
 
-				res[++n] = (char)(b > 9 ? b + 0x37 + 0x20 : b + 0x30);
+				res[++n] = (char)(b > 9 ? b - 10 + 'a' : b + '0');
 
 				i++;
 				n++;
@@ -382,9 +382,7 @@ namespace SelneTec
 
 				Strm.Position = 0;
 
-				var ret = (int)Strm.Length;
-
-				return ret;
+				return (int)Strm.Length;
 			}
 			catch (Exception)
 			{
@@ -409,9 +407,9 @@ namespace SelneTec
 					if (Strm.Length < 3)
 						return MakeErr(Err.InvalidLen);
 
-					size = (int)buff[0];
+					size = buff[0];
 					size <<= 8;
-					size |= (int)buff[1];
+					size |= buff[1];
 
 					ret = buff[2];
 
