@@ -76,8 +76,7 @@ namespace ZenriZa
 				rs.DtdProcessing = DtdProcessing.Prohibit;
 				rs.XmlResolver = null;
 				XmlReader r = XmlReader.Create(w, rs);
-				ComParams p = new ComParams();
-				p = (ComParams)s.Deserialize(r);
+				ComParams p = (ComParams)s.Deserialize(r);
 				r.Close();
 				w.Close();
 				Set(p);

@@ -575,7 +575,7 @@ public partial class MainForm : Form
             {
                 // Объект находится в состоянии 'Неактивен'. Отображаем только элементы, позволяющие запустить окрытие соединения
                 case EEcrState.Idle:
-                    btnComm.Text = Resources.btnCommr_Connect;
+                    btnComm.Text = Resources.btnComm_Connect;
                     btnComm.Tag = 0;
                     gbOperation.Enabled = false;
                     btnParams.Enabled = true;
@@ -828,7 +828,7 @@ public partial class MainForm : Form
             if (sel_cur.Code != 0)
             {
                 dynamic ecr = EcrCom;
-                ecr.SetValue("req.Currency", ((CurrencyData)cbCurrency.SelectedItem).Code.ToString());
+                ecr.SetValue("req.Currency", sel_cur.Code.ToString());
             }
         }
 
@@ -849,7 +849,6 @@ public partial class MainForm : Form
         // Запуск прикладного приложения терминала
         private int Operation_RunApp_Start(int r)
         {
-            OperationData opdata = (OperationData)cbOperation.SelectedItem;
             // продолжение только в случае успеха
             if (r < 0) return r;
             Result_AppendRspPkt();
@@ -861,8 +860,6 @@ public partial class MainForm : Form
         // Чтение UAID карты
         private int Operation_ReadUaid_Start(int r)
         {
-            OperationData opdata = (OperationData)cbOperation.SelectedItem;
-
             // продолжение только в случае успеха
             if (r < 0) return r;
             Result_AppendRspPkt();

@@ -185,7 +185,7 @@ namespace ZenriZa
 			}
 			for (i = 0; i < data.Length; i++)
 			{
-				line_hex += String.Format("{0,00:X2}", data[i]) + " ";
+				line_hex += String.Format("{0:X2}", data[i]) + " ";
 				line_asc += (data[i] >= 32 && data[i] < 127) ? new String((Char)data[i], 1) : ".";
 				if ((i & 15) == 15)
 				{

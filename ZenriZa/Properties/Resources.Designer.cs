@@ -70,9 +70,9 @@ namespace ZenriZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Соединиться.
         /// </summary>
-        internal static string btnCommr_Connect {
+        internal static string btnComm_Connect {
             get {
-                return ResourceManager.GetString("btnCommr_Connect", resourceCulture);
+                return ResourceManager.GetString("btnComm_Connect", resourceCulture);
             }
         }
         

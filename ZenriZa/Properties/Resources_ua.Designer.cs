@@ -70,9 +70,9 @@ namespace ZenriZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to З&apos;єднатись.
         /// </summary>
-        public static string btnCommr_Connect {
+        public static string btnComm_Connect {
             get {
-                return ResourceManager.GetString("btnCommr_Connect", resourceCulture);
+                return ResourceManager.GetString("btnComm_Connect", resourceCulture);
             }
         }
         
