@@ -159,6 +159,8 @@ namespace SelneTec
                 ComPort.RtsEnable = true;
                 ComPort.Close();
             }
+            ComPort.ErrorReceived -= evtErrorReceived;
+            ComPort.PinChanged -= evtPinChanged;
 
             CommState = ECommState.Closed;
             Proc = null;
@@ -267,12 +269,13 @@ namespace SelneTec
 
         public int Processor(bool cancel)
         {
-            if (Proc == null)
+            Func<bool, int> proc = Proc; // the pin change event may clear Proc meanwhile
+            if (proc == null)
             {
                 return Ret.Ok;
             }
 
-            int r = Proc(cancel);
+            int r = proc(cancel);
 
             if (r != Ret.None)
             {

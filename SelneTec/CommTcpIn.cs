@@ -21,6 +21,7 @@ namespace SelneTec
 
         private TcpListener tcpListener;
         private TcpClient tcpClient;
+        private object ClientLock = new object(); // the accept callback replaces the client that the worker uses
 
         private const string Param_Ip = "ip";
         private const string Param_Port = "port";
@@ -47,10 +48,13 @@ namespace SelneTec
         {
             if (CommState == ECommState.Opened)
             {
-                if ((tcpClient == null) || (tcpClient.Client.Poll(0, SelectMode.SelectRead) && (tcpClient.Client.Available == 0)))
+                lock (ClientLock)
                 {
-                    Log.Info("link down");
-                    CommState = ECommState.Error;
+                    if ((tcpClient == null) || (tcpClient.Client.Poll(0, SelectMode.SelectRead) && (tcpClient.Client.Available == 0)))
+                    {
+                        Log.Info("link down");
+                        CommState = ECommState.Error;
+                    }
                 }
             }
 
@@ -117,8 +121,11 @@ namespace SelneTec
             {
                 TcpListener listener = (TcpListener)ar.AsyncState;
 
-                CloseClient();
-                tcpClient = listener.EndAcceptTcpClient(ar);
+                lock (ClientLock)
+                {
+                    CloseClient();
+                    tcpClient = listener.EndAcceptTcpClient(ar);
+                }
                 if (CommState == ECommState.Opened)
                 {
                     Log.Info("new link up");
@@ -177,7 +184,8 @@ namespace SelneTec
         public int Close()
         {
             CloseListener();
-            CloseClient();
+            lock (ClientLock)
+                CloseClient();
             Proc = null;
             return (Ret.Ok);
         }
@@ -186,7 +194,8 @@ namespace SelneTec
         {
             try
             {
-                tcpClient.Client.Send(buffer, offset, count, SocketFlags.None);
+                lock (ClientLock)
+                    tcpClient.Client.Send(buffer, offset, count, SocketFlags.None);
                 return (count);
             }
             catch (Exception ex)
@@ -201,16 +210,19 @@ namespace SelneTec
         {
             try
             {
-                int n = tcpClient.Client.Available;
-                if (n < count)
+                lock (ClientLock)
                 {
-                    count = n;
+                    int n = tcpClient.Client.Available;
+                    if (n < count)
+                    {
+                        count = n;
+                    }
+                    if (count > 0)
+                    {
+                        tcpClient.Client.Receive(buffer, offset, count, SocketFlags.None);
+                    }
+                    return (count);
                 }
-                if (count > 0)
-                {
-                    tcpClient.Client.Receive(buffer, offset, count, SocketFlags.None);
-                }
-                return (count);
             }
             catch (Exception ex)
             {
@@ -243,6 +255,7 @@ namespace SelneTec
 
         public void Dispose()
         {
+            Close();
             Log.Dispose();
         }
 
@@ -255,11 +268,14 @@ namespace SelneTec
         {
             try
             {
-                int n = tcpClient.Client.Available;
-                if (n > 0)
+                lock (ClientLock)
                 {
-                    byte[] buf = new byte[n];
-                    tcpClient.Client.Receive(buf, 0, n, SocketFlags.None);
+                    int n = tcpClient.Client.Available;
+                    if (n > 0)
+                    {
+                        byte[] buf = new byte[n];
+                        tcpClient.Client.Receive(buf, 0, n, SocketFlags.None);
+                    }
                 }
             }
             catch (Exception ex)

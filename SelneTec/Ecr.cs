@@ -426,7 +426,7 @@ namespace SelneTec
                         }
                         break;
                     case EPublicState.WaitContinue:
-                        if (cmd != (int)ECmd.Continue)
+                        if (cmd != (int)ECmd.Continue && cmd != (int)ECmd.Close)
                         {
                             ret = MakeErr(Err.UnexpectedCmd);
                             goto lbl_ret;
@@ -448,13 +448,16 @@ namespace SelneTec
                         goto lbl_ret;
                 }
 
-                if (!WaitNewCmd.WaitOne(1))
+                lock (this.WaitNewCmd)
                 {
-                    ret = MakeErr(Err.Busy);
-                    goto lbl_ret;
-                }
+                    if (!WaitNewCmd.WaitOne(1))
+                    {
+                        ret = MakeErr(Err.Busy);
+                        goto lbl_ret;
+                    }
 
-                this.WaitNewCmd.Reset();
+                    this.WaitNewCmd.Reset();
+                }
                 this.CmdUserArg = user_arg;
                 this.NewCmd = (ECmd)cmd;
                 this.NewCmdExist.Set();
@@ -893,6 +896,7 @@ namespace SelneTec
             {
                 case ECmd.Close:
                     this.Log.Debug("close cmd received");
+                    this.AutoReconnect = false;
                     this.Processor = (cancel_param => Proc_SendEotAndClose_Init(cancel_param));
                     break;
                 case ECmd.Continue:

@@ -19,7 +19,8 @@ namespace SelneTec
         {
             lock (is_expired_lock)
             {
-                is_expired = true;
+                if (state == SysTimer) // not a late call of a timer that Restart has replaced
+                    is_expired = true;
             }
         }
 
@@ -37,10 +38,11 @@ namespace SelneTec
         {
             if (SysTimer != null)
             {
-                SysTimer.Change(-1, -1);
+                SysTimer.Dispose();
                 lock (is_expired_lock)
                 {
                     is_expired = false;
+                    SysTimer = new Timer(SysTimerCallback);
                 }
                 SysTimer.Change(t, -1);
             }

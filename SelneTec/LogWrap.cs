@@ -28,7 +28,7 @@ namespace SelneTec
 			if (Log == null)
 				return;
 
-			Log.Info(String.Format(AddName(msg), args));
+			Log.Info(args.Length == 0 ? AddName(msg) : String.Format(AddName(msg), args));
 		}
 
 		public void Warning(string msg, params Object[] args)
@@ -36,7 +36,7 @@ namespace SelneTec
 			if (Log == null)
 				return;
 
-			Log.Warning(String.Format(AddName(msg), args));
+			Log.Warning(args.Length == 0 ? AddName(msg) : String.Format(AddName(msg), args));
 		}
 
 		public void Error(string msg, params Object[] args)
@@ -44,7 +44,7 @@ namespace SelneTec
 			if (Log == null)
 				return;
 
-			Log.Error(String.Format(AddName(msg), args));
+			Log.Error(args.Length == 0 ? AddName(msg) : String.Format(AddName(msg), args));
 		}
 
 		public void Debug(string msg, params Object[] args)
@@ -52,7 +52,7 @@ namespace SelneTec
 			if (Log == null)
 				return;
 
-			Log.Debug(String.Format(AddName(msg), args));
+			Log.Debug(args.Length == 0 ? AddName(msg) : String.Format(AddName(msg), args));
 		}
 
         private string AddName(string msg)

@@ -198,7 +198,7 @@ namespace SelneTec
 
 		public int GetByTag(string tag, out string value)
 		{
-			var ret = MakeErr(Err.UnknownName);
+			var ret = MakeErr(Err.UnknownTag);
 			value = string.Empty;
 
 			for (int i = 0; i < Fields.Count; i++)

@@ -64,6 +64,11 @@ namespace ZenriZa.Tests
 				Assert.Equal(Ret.Ok, link.Exec(Ecr.ECmd.Close));
 				Link.Until(() => link.State == Link.Idle);
 				Assert.Equal(new[] { Link.Opening, Link.Ready, Link.Closing, Link.Idle }, link.States.SkipWhile(s => s == Link.Idle));
+
+				link.Open();
+				Assert.Equal(Ret.Ok, link.Start("sale"));			// the operation waits for Continue
+				Assert.Equal(Ret.Ok, link.Exec(Ecr.ECmd.Close));
+				Link.Until(() => link.State == Link.Idle);			// and stays closed
 			}
 		}
 
@@ -103,11 +108,11 @@ namespace ZenriZa.Tests
 			using (var link = new Link())
 			{
 				link.Open();
-				Assert.Equal(Ret.Ok, link.Operation("sale_crb", "AMOUNT", "999", "Currency_Name", "Shop 1"));
+				Assert.Equal(Ret.Ok, link.Operation("sale_crb", "AMOUNT", "999", "Currency_Name", "Shop {1}"));
 				string state;
 				Assert.True(link.PosStates.TryTake(out state));
 				Assert.Equal("WaitCard|Ожидание карты", state);
-				Assert.Equal(new[] { "OK", "999", "Shop 1" }, new[] { link.Get("rsp.RCODE"), link.Get("rsp.AMOUNT"), link.Get("rsp.Currency_Name") });
+				Assert.Equal(new[] { "OK", "999", "Shop {1}" }, new[] { link.Get("rsp.RCODE"), link.Get("rsp.AMOUNT"), link.Get("rsp.Currency_Name") });
 			}
 		}
 
