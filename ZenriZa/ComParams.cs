@@ -57,12 +57,12 @@ namespace ZenriZa
 			try
 			{
 				XmlSerializer s = new XmlSerializer(typeof(ComParams));
-				TextWriter w = new StreamWriter(Path);
-				s.Serialize(w, this);
-				w.Close();
+				using (TextWriter w = new StreamWriter(Path))
+					s.Serialize(w, this);
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				MessageBox.Show(ex.Message, Properties.Resources.frmParams);
 			}
 		}
 
@@ -71,15 +71,17 @@ namespace ZenriZa
 			try
 			{
 				XmlSerializer s = new XmlSerializer(typeof(ComParams));
-				FileStream w = new FileStream(Path, FileMode.Open);
-				XmlReaderSettings rs = new XmlReaderSettings();
-				rs.DtdProcessing = DtdProcessing.Prohibit;
-				rs.XmlResolver = null;
-				XmlReader r = XmlReader.Create(w, rs);
-				ComParams p = (ComParams)s.Deserialize(r);
-				r.Close();
-				w.Close();
-				Set(p);
+				using (FileStream w = new FileStream(Path, FileMode.Open))
+				{
+					XmlReaderSettings rs = new XmlReaderSettings();
+					rs.DtdProcessing = DtdProcessing.Prohibit;
+					rs.XmlResolver = null;
+					using (XmlReader r = XmlReader.Create(w, rs))
+					{
+						ComParams p = (ComParams)s.Deserialize(r);
+						Set(p);
+					}
+				}
 			}
 			catch (Exception)
 			{

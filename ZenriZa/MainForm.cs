@@ -108,7 +108,7 @@ public partial class MainForm : Form
         {
             if (IsAppExit)
                 return;
-            tbResult.AppendText(string.Format(msg, args) + "\r\n");
+            tbResult.AppendText((args.Length == 0 ? msg : string.Format(msg, args)) + "\r\n");
         }
 
         // добавить строку-разделитель с символом с в поле вывода результата

@@ -28,6 +28,9 @@ namespace ZenriZa.Tests
 
 				((Button)form.Controls.Find("btnClr", true).Single()).PerformClick();
 				Assert.Equal(string.Empty, result.Text);
+
+				form.Result_AppendReceipt("ЧЕК {1}\n\rИТОГ: 5}");	// the terminal's text, braces too
+				Assert.Contains("\r\nЧЕК {1}\r\nИТОГ: 5}\r\n", result.Text);
 			}
 			finally
 			{
@@ -49,6 +52,19 @@ namespace ZenriZa.Tests
 			File.WriteAllText(path, "<ComParams><ConnType>");
 			q.Load();
 			Assert.Equal(new[] { "serial", "0.0.0.0", "5555" }, new[] { q.ConnType, q.TcpInAdr, q.TcpInPort });
+			q.TcpInPort = "6001";
+			q.Save();	// over the broken file, that Load has let go
+			p.Load();
+			Assert.Equal("6001", p.TcpInPort);
+
+			string shown = null;	// a file that cannot be written: the user is told
+			using (var closer = new Timer { Interval = 100 })
+			{
+				closer.Tick += (s, e) => { foreach (Form f in Application.OpenForms) if (f.Modal) { shown = f.Text; f.Close(); return; } };
+				closer.Start();
+				new ComParams(Path.Combine(path, "ecr1.cfg")).Save();
+			}
+			Assert.Equal("Параметры передачи ответа", shown);
 
 			File.Delete(path);
 			p.Load();
